@@ -1,0 +1,10 @@
+using System;
+
+[Serializable]
+public enum LevelState 
+{
+	transition = 0,
+	introduction = 1,
+	initiated = 2,
+	ended = 3
+}

@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public enum Page 
+{
+	None = 0,
+	Main = 1,
+	Options = 2,
+	Leaderboard = 3,
+	LevelSelection = 4
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public enum userPanel 
+{
+	None = 0,
+	Login = 1,
+	Register = 2
+}
