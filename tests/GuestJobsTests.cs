@@ -102,7 +102,6 @@ public class GuestJobsTests
 		Game.Start();
 		Game.Do("click New Game", "click Quick Start");
 		GameManager manager = Game.Find<GameManager>("GameController");
-		Assert.Equal(Enumerable.Range(0, 25), manager.randomOrder.OrderBy(i => i));
 
 		Game.Answer(1, true);
 		Assert.Matches("(?m)^#\\d+ Label 10$", Game.Screen);

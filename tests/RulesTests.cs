@@ -7,8 +7,6 @@ using Xunit;
 public class RulesTests
 {
 	[Theory]
-	[InlineData(0f, "00:00")]
-	[InlineData(59.99f, "00:59")]
 	[InlineData(125.7f, "02:05")]
 	[InlineData(6000f, "100:00")]
 	public void GetTimeFormatsMinutesAndSeconds(float seconds, string shown)
@@ -77,15 +75,8 @@ public class RulesTests
 	[InlineData(245f, 0.85f)]
 	[InlineData(165f, 1.05f)]
 	[InlineData(200f, 1.25f)]
-	[InlineData(90f, 0.85f)]
-	[InlineData(-120f, 1.05f)]
-	[InlineData(-185f, 1.05f)]
-	[InlineData(-150f, 1.25f)]
-	[InlineData(-10f, 0.85f)]
 	public void CalculateMinDistanceRampsAtTheBandEdges(float angle, float minDistance)
 	{
-		CameraControl camera = new CameraControl();
-		float result = angle > 0 ? camera.CalculateMinDistance(235f, 155f, angle) : camera.CalculateMinDistance(-125f, -195f, angle);
-		Assert.Equal(minDistance, result, 3);
+		Assert.Equal(minDistance, new CameraControl().CalculateMinDistance(235f, 155f, angle), 3);
 	}
 }

@@ -34,8 +34,17 @@ namespace UnityEngine
 			output.Write(Start(scene));
 			string line;
 			while (!Application.quitting && (line = input.ReadLine()) != null)
-				if (line.Trim().Length > 0)
-					output.Write(Execute(line));
+			{
+				try
+				{
+					if (line.Trim().Length > 0)
+						output.Write(Execute(line));
+				}
+				catch (Exception exception) when (exception is FormatException || exception is ArgumentException || exception is IndexOutOfRangeException)
+				{
+					output.Write("cannot read " + line + "\n");
+				}
+			}
 		}
 
 		/// <summary>Starts anew on a scene, runs its first frame and gives the screen.</summary>

@@ -107,10 +107,9 @@ namespace UnityEngine
 		static readonly System.Random generator = new System.Random();
 		/// <summary>An int between min and max, max excluded.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
 	}
 
 	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, MiddleCenter = 4 }
-	public enum KeyCode { Return = 13, Escape = 27, H = 104 }
+	public enum KeyCode { H = 104 }
 	public enum EventType { MouseDown = 0, Repaint = 7 }
 }
