@@ -106,6 +106,7 @@ public class GuestJobsTests
 		Game.Answer(1, true);
 		Assert.Matches("(?m)^#\\d+ Label 10$", Game.Screen);
 		Assert.Contains("Label 10%", Game.Screen);
+		Assert.Contains(Game.Lines("CorrectAnswer"), line => Game.Screen.Contains("Label " + line));
 		string clicked = Game.Parts().First(p => Game.Colour(p) == "(1.30, 1.30, 1.30)");
 		Game.Do("mouse 0 0");
 		Assert.Equal("(1.30, 1.30, 1.30)", Game.Colour(clicked));
@@ -113,6 +114,7 @@ public class GuestJobsTests
 		Game.Answer(1, false);
 		Assert.Matches("(?m)^#\\d+ Label 10$", Game.Screen);
 		Assert.Contains("Label 20%", Game.Screen);
+		Assert.Contains(Game.Lines("IncorrectAnswer"), line => Game.Screen.Contains("Label " + line));
 		Game.Answer(1, true);
 		for (int i = 0; i < 100 && !manager.answerActive; i++)
 			Game.Do("wait 0.25");
