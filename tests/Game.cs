@@ -68,12 +68,18 @@ static class Game
 		return Regex.Match(Screen, "^part " + part + @" .* colour (.*)$", RegexOptions.Multiline).Groups[1].Value;
 	}
 
-	/// <summary>Waits for the question to be asked, then clicks every answer part, or one wrong part.</summary>
-	public static void Answer(int level, bool right)
+	/// <summary>Runs the game until the question is asked and its answer clock runs.</summary>
+	public static void WaitForQuestion()
 	{
 		GameManager manager = Find<GameManager>("GameController");
 		for (int i = 0; i < 100 && !manager.answerActive; i++)
 			Do("wait 0.25");
+	}
+
+	/// <summary>Waits for the question to be asked, then clicks every answer part, or one wrong part.</summary>
+	public static void Answer(int level, bool right)
+	{
+		WaitForQuestion();
 		string question = Regex.Match(Screen, @"^#\d+ Box bubble\w+\n#\d+ Label (.*)$", RegexOptions.Multiline).Groups[1].Value;
 		string line = Lines("Level" + level + "Questions").Single(l => l.Split('|', '&')[1] == question);
 		string[] tags = line.Split('&')[1].Split('#');

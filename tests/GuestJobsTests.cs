@@ -88,8 +88,8 @@ public class GuestJobsTests
 		string said = string.Empty;
 		for (int i = 0; i < 60; i++)
 			said += Game.Do("wait 0.25");
-		foreach (int index in new[] { 0, 1, 2, 3, 4, 5 })
-			Assert.Contains("Label " + lines[index], said);
+		foreach (string line in lines.Take(6))
+			Assert.Contains("Label " + line, said);
 		Assert.DoesNotContain(lines[6], said);
 		Assert.Equal(new Vector3(-8.6f, 1.7f, 3.9f).ToString(), Game.Find<Transform>("MainCamera").position.ToString());
 		Assert.Equal(-0.14f, guide.position.x, 2);
@@ -116,8 +116,7 @@ public class GuestJobsTests
 		Assert.Contains("Label 20%", Game.Screen);
 		Assert.Contains(Game.Lines("IncorrectAnswer"), line => Game.Screen.Contains("Label " + line));
 		Game.Answer(1, true);
-		for (int i = 0; i < 100 && !manager.answerActive; i++)
-			Game.Do("wait 0.25");
+		Game.WaitForQuestion();
 		string[] parts = Game.Parts();
 		Game.Do("point " + parts[0]);
 		Assert.Equal("(1.30, 1.30, 1.30)", Game.Colour(parts[0]));
