@@ -61,9 +61,8 @@ public class AnimationControl : MonoBehaviour
 	
 	public virtual void  ProcessTextFile ( TextAsset textFile ,   string[] strArray  )
 	{
-		// Splitting on '\n' alone leaves a trailing '\r' on each line of a CRLF file. A trailing
-		// newline adds one extra empty entry, which still needs room in the array.
-		string[] stringSplit = textFile.text.Split("\n"[0]);
+		// Carriage returns of a CRLF file and a trailing newline are dropped before the split.
+		string[] stringSplit = textFile.text.Replace("\r", "").TrimEnd("\n"[0]).Split("\n"[0]);
 		
 		int i = 0;
 		

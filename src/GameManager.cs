@@ -254,18 +254,17 @@ public class GameManager : MonoBehaviour
 	public void ProcessTextFile()
 	{
 		//Load Lines
-		string[] lines = textFile.text.Split("\n"[0]);
+		string[] lines = textFile.text.Replace("\r", "").Split("\n"[0]);
 		
 		//Process Lines
 		int tempIndex = 0;
 		foreach (string line in lines)
 		{
-			if (line != null)
+			if (line != "")
 			{	
 				string[] temp1 = new string[2];
 				temp1 = line.Split("|"[0]);
 				
-				// A line without the separators, such as a blank trailing one, throws here.
 				int tempType = int.Parse(temp1[0]);
 				questionTypeList[tempIndex] = tempType;
 				
@@ -289,6 +288,7 @@ public class GameManager : MonoBehaviour
 				tempIndex++;
 			}
 		}
+		totalQuestions = tempIndex;
 	}
 	
 	public void GenerateOrder()

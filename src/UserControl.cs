@@ -310,7 +310,7 @@ public class UserControl : MonoBehaviour
 						yield return new WaitForSeconds(1);
 						
 						// Automatically, try to login, after registration
-						StartCoroutine(HandleLogin(inputUsername, inputPassword));
+						yield return StartCoroutine(HandleLogin(inputUsername, inputPassword));
 		
 						yield return new WaitForSeconds(1);
 						

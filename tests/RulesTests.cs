@@ -45,6 +45,23 @@ public class RulesTests
 	}
 
 	[Fact]
+	public void TextFilesSavedWithCrLfAndATrailingNewLineReadAsTheirLinesAndOnlyLoadedQuestionsAreShuffled()
+	{
+		GameManager manager = new GameObject("GameController").AddComponent<GameManager>();
+		manager.textFile = new TextAsset("1|One?&Monitor\r\n2|Two?&Keyboard#Mouse\r\n1|Three?&Tower\r\n");
+		AnimationControl guide = new GameObject("Guide").AddComponent<AnimationControl>();
+		string[] speech = new string[2];
+
+		manager.ProcessTextFile();
+		manager.GenerateOrder();
+		guide.ProcessTextFile(new TextAsset("Hello!\r\nBye!\r\n"), speech);
+
+		Assert.Equal(new object[] { "Keyboard", "Mouse" }, manager.answerList[1].Cast<object>());
+		Assert.Equal(new[] { 0, 1, 2 }, manager.randomOrder.Take(3).OrderBy(i => i));
+		Assert.Equal(new[] { "Hello!", "Bye!" }, speech);
+	}
+
+	[Fact]
 	public void CheckTagMatchesTheAskedQuestionAndCheckRepeatThePartsPicked()
 	{
 		Game.Start();
