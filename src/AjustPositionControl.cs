@@ -39,8 +39,8 @@ public class AjustPositionControl : MonoBehaviour
 
 	public virtual float GetScreenRatio()
 	{
-		float screenWidth = Screen.width + 0;
-		float screenHeight = Screen.height + 0;
+		float screenWidth = Screen.width;
+		float screenHeight = Screen.height;
 		return screenWidth / screenHeight;
 	}
 

@@ -26,8 +26,6 @@ public class LeaderboardControl : MonoBehaviour
 
     public virtual void EndBox(int width, int height)
     {
-        var t0 = true;// to avoid warning
-
         // Back to main menu
         if (GUI.Button(new Rect(width / 2 - 15, height - 36, 30, 36), "Ok"))
         {
@@ -39,7 +37,7 @@ public class LeaderboardControl : MonoBehaviour
         }
 
         // Navigation buttons
-        if (rankingAvaliable == t0)
+        if (rankingAvaliable)
         {
             if (leaderboardLevel == 1)
             {
