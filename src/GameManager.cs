@@ -262,29 +262,18 @@ public class GameManager : MonoBehaviour
 		{
 			if (line != "")
 			{	
-				string[] temp1 = new string[2];
-				temp1 = line.Split("|"[0]);
+				string[] lineParts = line.Split("|"[0]);
 				
-				int tempType = int.Parse(temp1[0]);
+				int tempType = int.Parse(lineParts[0]);
 				questionTypeList[tempIndex] = tempType;
 				
-				string[] temp2 = new string[2];
-				temp2 = temp1[1].Split("&"[0]);
+				string[] questionParts = lineParts[1].Split("&"[0]);
 				
-				string tempQuestion = temp2[0];
+				string tempQuestion = questionParts[0];
 				questionList[tempIndex] = tempQuestion;
 				
-				string[] temp3 = new string[1];
-				temp3 = temp2[1].Split("#"[0]);
-				
-				string[] temp4 = new string[temp3.Length];
-				int index4 = 0;
-				foreach (string word in temp3)
-				{
-					temp4[index4] = word;
-					index4++;
-				}
-				answerList[tempIndex] = new UnityScript.Lang.Array(temp4);
+				string[] answers = questionParts[1].Split("#"[0]);
+				answerList[tempIndex] = new UnityScript.Lang.Array(answers);
 				tempIndex++;
 			}
 		}
