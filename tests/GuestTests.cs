@@ -4,8 +4,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The jobs a guest does from the player, one test a job.</summary>
-public class GuestJobsTests
+/// <summary>What a guest does from the player.</summary>
+public class GuestTests
 {
 	[Fact]
 	public void MainMenuShowsTitleAndButtonsAndQuitEndsTheProgram()

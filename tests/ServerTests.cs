@@ -2,8 +2,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The jobs that need the game server, against its stand-in; one test a job.</summary>
-public class ServerJobsTests
+/// <summary>What needs the game server, against its stand-in.</summary>
+public class ServerTests
 {
 	static string Get(string url) { return new WWW(url).text; }
 
